@@ -18,8 +18,7 @@ namespace RegisterOxygeneX64 {
       // 64-bit process, so the keys land in the 64-bit registry view.
       using (RegistryKey clsidKey = Registry.ClassesRoot.CreateSubKey("CLSID\\{3A176F54-4595-432A-93BB-341BFBD6859C}")) {
         clsidKey.SetValue("", "BranoMex.Oxygene.VisualStudio.ExpressionEvaluator.OxygeneExpressionEvaluator");
-        RegistryKey subkey = clsidKey.CreateSubKey("InprocServer32");
-        using (subkey) {
+        using (RegistryKey subkey = clsidKey.CreateSubKey("InprocServer32")) {
           // mscoree.dll is the shim that loads the managed class named by Class and Assembly,
           // using RuntimeVersion.
           subkey.SetValue("", "mscoree.dll");
@@ -31,8 +30,7 @@ namespace RegisterOxygeneX64 {
             "BranoMex.Oxygene.VisualStudio.ExpressionEvaluator, Version=" + GetVersion() + ", Culture=neutral, PublicKeyToken=3df3cad1b7aa5098");
           subkey.SetValue("RuntimeVersion", "v2.0.50727");
         }
-        subkey = clsidKey.CreateSubKey("ProgID");
-        using (subkey) {
+        using (RegistryKey subkey = clsidKey.CreateSubKey("ProgID")) {
           subkey.SetValue("", "BranoMex.Oxygene.VisualStudio.ExpressionEvaluator.OxygeneExpressionEvaluator");
         }
       }
